@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Inspector-set tuning values, each defaulting to 1.
+/// </summary>
+public class GameParams : MonoBehaviour
+{
+    public float speedMultiplier = 1f;
+    public float fuelMultiplier = 1f;
+    public float delayMultiplier = 1f;
+    public float smokeEmissionMultiplier = 1f;
+    public float scoreMultiplier = 1f;
+    public float missilesDistanceMultiplier = 1f;
+
+    public float AdsInterval = 1f;
+}
