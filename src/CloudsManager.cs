@@ -87,7 +87,11 @@ public class CloudsManager : MonoBehaviour
 
     public void RemoveClouds ()
     {
-
+        StopCoroutine("UpdateClouds");
+        foreach (Quadrant quadrant in quadrants)
+        {
+            ClearQuadrant(quadrant);
+        }
     }
 
     IEnumerator UpdateClouds ()

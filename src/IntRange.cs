@@ -1,0 +1,12 @@
+[System.Serializable]
+public class IntRange
+{
+    public int min;
+    public int max;
+
+    public IntRange(int min, int max)
+    {
+        this.min = min;
+        this.max = max;
+    }
+}
