@@ -23,11 +23,6 @@ public class PlaneChooser : MonoBehaviour
 		Invoke("UpdateUI", 0);
 	}
 
-	private void OnDestroy()
-	{
-		PlayerProfile.ChangedListeners -= UpdateUI;
-	}
-
 	public bool SelectNext()
 	{
 		return Select(planeId + 1);
