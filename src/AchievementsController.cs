@@ -95,7 +95,8 @@ public class AchievementsController : MonoBehaviour
             case Stat.DaysPlayed: return profile.SubsequentDaysPlayed;
             case Stat.TotalShields: return profile.TotalShieldsCollected;
             case Stat.TotalSpeeds: return profile.TotalSpeedsCollected;
-            default: return profile.NumUnlockedPlanes;
+            // The free plane 0 is owned but not in the profile's list.
+            default: return profile.NumUnlockedPlanes + 1;
         }
     }
 }

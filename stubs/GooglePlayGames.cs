@@ -9,7 +9,7 @@ using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames
 {
-    /// <summary>Host knob: SignInAvailable (sign-in succeeds). Reset signs out and starts a fresh platform.</summary>
+    /// <summary>Host knob: SignInAvailable (sign-in succeeds). Reset signs out and starts a fresh, active platform.</summary>
     public static class PlayGamesHost
     {
         public static bool SignInAvailable = true;
@@ -17,8 +17,8 @@ namespace GooglePlayGames
         public static void Reset()
         {
             SignInAvailable = true;
-            PlayGamesPlatform.Instance = new PlayGamesPlatform();
-            Social.Active = null;
+            PlayGamesPlatform.Instance.SignOut();
+            Social.Active = PlayGamesPlatform.Instance = new PlayGamesPlatform();
         }
     }
 
