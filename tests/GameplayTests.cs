@@ -6,15 +6,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Plays games through the scene's buttons and frames; base of the gameplay and ads tests.</summary>
-public abstract class PlayTest : GameTest, System.IDisposable
+public abstract class PlayTest : GameTest
 {
-    /// <summary>Lets the profile's save threads end before the scene is cleared.</summary>
-    void System.IDisposable.Dispose()
-    {
-        Thread.Sleep(100);
-        Dispose();
-    }
-
     protected static GameState State => GameState.instance;
     protected static Transform Plane => GameController.instance.player.transform;
 

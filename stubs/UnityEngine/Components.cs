@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's built-in components: Camera, Animator, CanvasGroup, audio, sprites
 // and 2D circle colliders (their overlaps are checked by Host each frame).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -10,17 +9,13 @@ namespace UnityEngine
         public float orthographicSize = 50f;
 
         public float aspect => (float)Screen.width / Screen.height;
-
-        public static Camera main => FindObjectOfType<Camera>();
     }
 
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-
-        public void SetBool(string parameter, bool value) => bools[parameter] = value;
-
-        public bool GetBool(string parameter) => bools.TryGetValue(parameter, out bool value) && value;
+        public void SetBool(string parameter, bool value)
+        {
+        }
     }
 
     public class CanvasGroup : Component
@@ -38,11 +33,9 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public bool mute;
-
         public void PlayOneShot(AudioClip clip)
         {
-            if (!mute && clip != null)
+            if (clip != null)
             {
                 Console.WriteLine("Sound: " + clip.name);
             }
@@ -51,8 +44,6 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger = true;
-
         internal virtual float Radius => 0;
     }
 

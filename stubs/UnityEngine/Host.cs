@@ -145,7 +145,7 @@ namespace UnityEngine
 
         static bool Alive(MonoBehaviour behaviour)
         {
-            return !behaviour.destroyed && behaviour.awoken && behaviour.isEnabled && behaviour.gameObject.activeInHierarchy;
+            return !behaviour.destroyed && behaviour.awoken && behaviour.gameObject.activeInHierarchy;
         }
 
         static List<MonoBehaviour> Live(bool started)
@@ -209,7 +209,7 @@ namespace UnityEngine
                 behaviour.awoken = true;
                 Call(behaviour, "Awake");
             }
-            if (behaviour.isEnabled && behaviour.gameObject.activeInHierarchy)
+            if (behaviour.gameObject.activeInHierarchy)
             {
                 Call(behaviour, "OnEnable");
             }
@@ -238,7 +238,7 @@ namespace UnityEngine
                 {
                     Enable(behaviour);
                 }
-                else if (behaviour.awoken && behaviour.isEnabled)
+                else if (behaviour.awoken)
                 {
                     Disable(behaviour);
                 }
@@ -278,7 +278,7 @@ namespace UnityEngine
             {
                 if (component is MonoBehaviour behaviour && behaviour.awoken)
                 {
-                    if (behaviour.isEnabled && behaviour.gameObject.activeInHierarchy)
+                    if (behaviour.gameObject.activeInHierarchy)
                     {
                         Disable(behaviour);
                     }
@@ -369,7 +369,7 @@ namespace UnityEngine
 
         static bool Overlap(Collider2D a, Collider2D b)
         {
-            return Vector2.Distance(a.transform.position, b.transform.position) < a.Radius + b.Radius;
+            return Vector3.Distance(a.transform.position, b.transform.position) < a.Radius + b.Radius;
         }
 
         static void Trigger(Collider2D self, Collider2D other)
@@ -422,10 +422,6 @@ namespace UnityEngine
             foreach (Component component in source.components.Where(c => !(c is Transform)))
             {
                 Component clone = (Component)Activator.CreateInstance(component.GetType());
-                if (clone is Behaviour behaviour)
-                {
-                    behaviour.isEnabled = ((Behaviour)component).isEnabled;
-                }
                 copy.Attach(clone);
                 map[component] = clone;
             }

@@ -151,16 +151,6 @@ namespace UnityEngine
             return components.OfType<T>().ToArray();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            T found = GetComponent<T>();
-            for (int i = 0; found == null && i < transform.childCount; i++)
-            {
-                found = transform.GetChild(i).gameObject.GetComponentInChildren<T>();
-            }
-            return found;
-        }
-
         public void SendMessage(string methodName, object value = null)
         {
             foreach (MonoBehaviour behaviour in GetComponents<MonoBehaviour>())
@@ -191,11 +181,6 @@ namespace UnityEngine
             return go.GetComponent<T>();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            return go.GetComponentInChildren<T>();
-        }
-
         public bool CompareTag(string other)
         {
             return go.CompareTag(other);
@@ -204,26 +189,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        internal bool isEnabled = true;
-
-        public bool enabled
-        {
-            get => isEnabled;
-            set
-            {
-                if (isEnabled == value)
-                {
-                    return;
-                }
-                isEnabled = value;
-                if (this is MonoBehaviour behaviour && behaviour.awoken && gameObject.activeInHierarchy)
-                {
-                    if (value) Host.Enable(behaviour); else Host.Disable(behaviour);
-                }
-            }
-        }
-
-        public bool isActiveAndEnabled => isEnabled && gameObject.activeInHierarchy;
+        public bool isActiveAndEnabled => gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -254,11 +220,6 @@ namespace UnityEngine
             Host.coroutines.Where(c => c.owner == this && c.method == methodName).ToList().ForEach(c => c.done = true);
         }
 
-        public void StopAllCoroutines()
-        {
-            Host.coroutines.Where(c => c.owner == this).ToList().ForEach(c => c.done = true);
-        }
-
         public void Invoke(string methodName, float time)
         {
             Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, due = Time.time + time });
@@ -272,11 +233,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName)
         {
             Host.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Host.invokes.Any(i => i.owner == this && i.method == methodName);
         }
     }
 

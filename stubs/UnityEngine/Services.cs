@@ -67,10 +67,8 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key, int defaultValue = 0) => Get(key, "i:") is string s ? int.Parse(s) : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => Get(key, "f:") is string s ? float.Parse(s, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Get(key, "s:") ?? defaultValue;
         public static void SetInt(string key, int value) => Set(key, "i:" + value);
-        public static void SetFloat(string key, float value) => Set(key, "f:" + value.ToString(System.Globalization.CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Set(key, "s:" + value);
 
         public static void DeleteKey(string key)
@@ -116,7 +114,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         Escape
     }
 
@@ -134,7 +131,6 @@ namespace UnityEngine
         internal static string controller;
 
         public static bool GetButtonUp(string buttonName) => buttonsUp.Contains(buttonName);
-        public static bool GetButtonDown(string buttonName) => buttonsUp.Contains(buttonName);
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float value) ? value : 0;
         public static int touchCount => touch.HasValue ? 1 : 0;
@@ -167,11 +163,6 @@ namespace UnityEngine
         public static void OpenURL(string url)
         {
             Console.WriteLine("OpenURL: " + url);
-        }
-
-        public static void Quit()
-        {
-            Console.WriteLine("Application.Quit");
         }
     }
 

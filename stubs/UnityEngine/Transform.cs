@@ -12,8 +12,6 @@ namespace UnityEngine
 
         public Vector3 position { get; set; }
 
-        public Vector3 localPosition { get => position; set => position = value; }
-
         public Vector3 localScale { get; set; } = Vector3.one;
 
         public Vector3 eulerAngles
@@ -22,13 +20,7 @@ namespace UnityEngine
             set => angles = new Vector3(Mathf.Repeat(value.x, 360f), Mathf.Repeat(value.y, 360f), Mathf.Repeat(value.z, 360f));
         }
 
-        public Vector3 up
-        {
-            get => new Vector3(-Mathf.Sin(angles.z * Mathf.Deg2Rad), Mathf.Cos(angles.z * Mathf.Deg2Rad), 0);
-            set => eulerAngles = new Vector3(0, 0, Mathf.Atan2(-value.x, value.y) * Mathf.Rad2Deg);
-        }
-
-        public Vector3 right => new Vector3(Mathf.Cos(angles.z * Mathf.Deg2Rad), Mathf.Sin(angles.z * Mathf.Deg2Rad), 0);
+        public Vector3 up => new Vector3(-Mathf.Sin(angles.z * Mathf.Deg2Rad), Mathf.Cos(angles.z * Mathf.Deg2Rad), 0);
 
         public Transform parent { get => parentTransform; set => SetParent(value); }
 
@@ -54,12 +46,6 @@ namespace UnityEngine
         public void Rotate(float x, float y, float z)
         {
             eulerAngles += new Vector3(x, y, z);
-        }
-
-        /// <summary>Moves in the object's own space, as Unity's default Space.Self.</summary>
-        public void Translate(Vector3 translation)
-        {
-            position += right * translation.x + up * translation.y;
         }
     }
 

@@ -34,7 +34,6 @@ namespace UnityEngine.UI
         Graphic graphic;
 
         public SpriteState spriteState;
-        public bool interactable = true;
 
         public Graphic targetGraphic { get => graphic ?? (graphic = GetComponent<Graphic>()); set => graphic = value; }
 
@@ -51,8 +50,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => listeners.Add(call);
-
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
 
         public void Invoke()
         {
