@@ -27,6 +27,8 @@ public static class Program
                 Command(words);
             }
         }
+        // Unity writes the PlayerPrefs when the application quits.
+        PlayerPrefs.Save();
     }
 
     static void Command(string[] words)

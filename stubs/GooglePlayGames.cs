@@ -191,8 +191,7 @@ namespace GooglePlayGames.BasicApi
 {
     public enum DataSource
     {
-        ReadCacheOrNetwork,
-        ReadNetworkOnly
+        ReadCacheOrNetwork
     }
 }
 
@@ -204,17 +203,12 @@ namespace GooglePlayGames.BasicApi.SavedGame
         public enum SavedGameRequestStatus
         {
             Success,
-            TimeoutError,
-            InternalError,
-            AuthenticationError,
-            BadInputError
+            AuthenticationError
         }
 
         public enum ConflictResolutionStrategy
         {
-            UseLongestPlaytime,
-            UseOriginal,
-            UseUnmerged
+            UseLongestPlaytime
         }
     }
 
