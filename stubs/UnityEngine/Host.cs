@@ -44,7 +44,6 @@ namespace UnityEngine
             Time.frameCount++;
             Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
-            Time.fixedDeltaTime = Time.deltaTime;
             Time.unscaledTime += dt;
             Time.time += Time.deltaTime;
 
@@ -98,8 +97,6 @@ namespace UnityEngine
             Time.timeScale = 1;
             Time.frameCount = 0;
             Input.Reset();
-            Screen.width = 1080;
-            Screen.height = 1920;
             PlayerPrefs.Reload();
             GoogleMobileAds.Api.AdsHost.Reset();
             GooglePlayGames.PlayGamesHost.Reset();

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's services: Time, PlayerPrefs, Input, Screen, Application and Debug.
-// The host (example/, tests/) sets the input and the screen through Host.
+// The host (example/, tests/) sets the input through Host and may set the screen's size.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,7 +13,6 @@ namespace UnityEngine
         public static float unscaledTime { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float fixedDeltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
     }
