@@ -100,6 +100,7 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             GoogleMobileAds.Api.AdsHost.Reset();
             GooglePlayGames.PlayGamesHost.Reset();
+            Purchasing.StoreHost.PayNextPurchase = false;
             // A new launch starts with the game's static events empty, as a new process would.
             Assembly stubs = typeof(Host).Assembly;
             foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetReferencedAssemblies().Any(r => r.Name == stubs.GetName().Name)))
