@@ -168,9 +168,7 @@ public class GameState : MonoBehaviour
     /// </summary>
     int Scale (int points)
     {
-        GameParamsProvider provider = GameParamsProvider.instance;
-        GameParams gameParams = GameMode == GameMode.Fast ? provider.fastParams : provider.normalParams;
-        return Mathf.RoundToInt(points * gameParams.scoreMultiplier);
+        return Mathf.RoundToInt(points * GameParamsProvider.instance.Params.scoreMultiplier);
     }
 
     public States State { get; private set; }
