@@ -47,7 +47,7 @@ namespace UnityEngine
             Time.unscaledTime += dt;
             Time.time += Time.deltaTime;
 
-            foreach (MonoBehaviour behaviour in Live(false))
+            foreach (MonoBehaviour behaviour in behaviours.OfType<MonoBehaviour>().ToList())
             {
                 if (!behaviour.started && Alive(behaviour))
                 {
@@ -146,16 +146,11 @@ namespace UnityEngine
             return !behaviour.destroyed && behaviour.awoken && behaviour.gameObject.activeInHierarchy;
         }
 
-        static List<MonoBehaviour> Live(bool started)
-        {
-            return behaviours.OfType<MonoBehaviour>().Where(b => Alive(b) && (!started || b.started)).ToList();
-        }
-
         static void Message(string methodName)
         {
-            foreach (MonoBehaviour behaviour in Live(true))
+            foreach (MonoBehaviour behaviour in behaviours.OfType<MonoBehaviour>().ToList())
             {
-                if (Alive(behaviour))
+                if (behaviour.started && Alive(behaviour))
                 {
                     Call(behaviour, methodName);
                 }
@@ -186,17 +181,16 @@ namespace UnityEngine
             }
         }
 
-        internal static object Call(object target, MethodInfo method, object[] args)
+        internal static void Call(object target, MethodInfo method, object[] args)
         {
             try
             {
-                return method.Invoke(target, args);
+                method.Invoke(target, args);
             }
             catch (TargetInvocationException e)
             {
                 Errors.Add(e.InnerException);
                 Debug.LogError(e.InnerException);
-                return null;
             }
         }
 
