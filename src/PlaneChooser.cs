@@ -100,7 +100,6 @@ public class PlaneChooser : MonoBehaviour
 		int price = planes.GetPrice(planeId);
 		if (PlayerProfile.instance.BuyPlane(planeId, price))
 		{
-			planes.Unlock(planeId);
 			ReportManager.instance.PlaneBought(price, planes.GetName(planeId));
 			SaveSelected();
 			UpdateUI();

@@ -17,14 +17,6 @@ public class Planes : MonoBehaviour
         unlockedIds = ids;
     }
 
-    /// <summary>
-    /// PlayerProfile.BuyPlane does not hand the new list back, so the buyer unlocks the plane here.
-    /// </summary>
-    public void Unlock (int id)
-    {
-        unlockedIds.Add(id);
-    }
-
     public bool IsUnlocked (int id)
     {
         return id == 0 || unlockedIds.Contains(id);

@@ -320,6 +320,7 @@ public class PlayerProfile : MonoBehaviour {
 			if(!profileData.unlockedPlaneIds.Contains(planeId)) {
 				profileData.unlockedPlaneIds.Add(planeId);
 			}
+			UpdatePlanes();
 			Save();
 			DispatchChanged();
 			return true;
