@@ -34,6 +34,7 @@ public class AndroidCloudSaveManager : PlatformCloudSaveManager
     public override void Load ()
     {
         saving = false;
+        deleting = false;
         OpenSaveGame();
     }
 

@@ -39,10 +39,18 @@ public class ProfileTests : GameTest
         Launch();
         Assert.Contains("Play Games: read 0 bytes", Output.ToString());
         Assert.Contains("Play Games: committed", Output.ToString());
+        Click("MainMenu.OnDeleteCloudSave");
+        BuyCoins();
+        Output.GetStringBuilder().Clear();
+        Click("MainMenu.OnOptions");
+        Click("OptionsMenu.OnLogin");
+        Click("OptionsMenu.OnLogin");
+        Assert.Matches("Play Games: read [1-9]", Output.ToString());
+        Assert.DoesNotContain("deleted", Output.ToString());
         PlayerPrefs.DeleteAll();
         Launch();
-        Assert.Equal(5000, PlayerProfile.instance.Points);
-        Assert.Equal("5000", Shown("Coins"));
+        Assert.Equal(10000, PlayerProfile.instance.Points);
+        Assert.Equal("10000", Shown("Coins"));
     }
 
     [Fact]
