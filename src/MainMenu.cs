@@ -45,7 +45,10 @@ public class MainMenu : GameMenu
 
 		// Delayed one second so the policy pop-up opens after the menu has appeared.
 		Invoke("ShowPrivacyPolicyPopUp", 1);
+	}
 
+	private void OnEnable()
+	{
 		// Polls every checkAdInterval seconds, since an ad can become ready with no profile change
 		// to trigger UpdateUI.
 		StartCoroutine(CheckRewardedAdReady(checkAdInterval));

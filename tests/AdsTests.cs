@@ -8,6 +8,7 @@ using System.Threading;
 using GoogleMobileAds.Api;
 using Missiles;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class AdsTests : PlayTest
@@ -86,6 +87,21 @@ public class AdsTests : PlayTest
         Settings.instance.rewardedAdDelay = 0;
         Host.Run(1.5f);
         Assert.Equal((false, true), ((bool)Find<AdNotReadyPopUp>(), popUp.isActiveAndEnabled));
+    }
+
+    [Fact]
+    public void AddCoinsButtonBrightensWhenTheRewardedAdReloadsAfterAGame()
+    {
+        Play();
+        Host.Run(1f);
+        Crash();
+        Click("EndGameMenu.OnDoubleReward");
+        Click("EndGameMenu.OnHome");
+        Host.Run(0.5f);
+        Graphic button = Find<MainMenu>().addCoinsButton.GetComponent<Button>().targetGraphic;
+        Assert.Equal(0.3f, button.color.a);
+        Host.Run(20f);
+        Assert.Equal(1f, button.color.a);
     }
 
     [Fact]
