@@ -33,7 +33,7 @@ namespace UnityEngine
                 if (data == null)
                 {
                     string path = FilePath;
-                    data = !string.IsNullOrEmpty(path) && File.Exists(path)
+                    data = !string.IsNullOrEmpty(path) && File.Exists(path) && new FileInfo(path).Length > 0
                         ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path))
                         : new Dictionary<string, string>();
                 }
