@@ -5,15 +5,9 @@ using UnityEngine;
 /// The how-to-play screen. The player closes it; a callback given to Show runs once, after it has
 /// hidden.
 /// </summary>
-public class Tutorial : GameMenu
+public class Tutorial : PopUp
 {
 	private System.Action onEnded;
-
-	protected override void Start()
-	{
-		base.Start();
-		gameObject.SetActive(false);
-	}
 
 	private void Update()
 	{
@@ -33,25 +27,9 @@ public class Tutorial : GameMenu
 		Show();
 	}
 
-	public override void Show()
-	{
-		gameObject.SetActive(true);
-		base.Show();
-	}
-
-	public void OnClose()
-	{
-		if (animating)
-		{
-			return;
-		}
-
-		Hide();
-	}
-
 	protected override void OnHidden()
 	{
-		gameObject.SetActive(false);
+		base.OnHidden();
 
 		System.Action ended = onEnded;
 		onEnded = null;
