@@ -99,7 +99,7 @@ namespace GooglePlayGames
     }
 
     /// <summary>
-    /// Saved games kept in memory, and in files in the SAVEDGAMES folder when that is set; a
+    /// Saved games kept in memory, or in files in the SAVEDGAMES folder when that is set; a
     /// file never committed reads as empty.
     /// </summary>
     class SavedGameClient : ISavedGameClient
@@ -147,9 +147,9 @@ namespace GooglePlayGames
             {
                 lock (sync)
                 {
-                    cloud[metadata.Filename] = (byte[])data.Clone();
                     string path = PathOf(metadata.Filename);
                     if (path != null) File.WriteAllBytes(path, data);
+                    else cloud[metadata.Filename] = (byte[])data.Clone();
                 }
                 Debug.Log("Play Games: committed " + data.Length + " bytes to " + metadata.Filename);
             }
@@ -178,9 +178,9 @@ namespace GooglePlayGames
             if (!platform.authenticated) return;
             lock (sync)
             {
-                cloud.Remove(metadata.Filename);
                 string path = PathOf(metadata.Filename);
                 if (path != null) File.Delete(path);
+                else cloud.Remove(metadata.Filename);
             }
             Debug.Log("Play Games: deleted " + metadata.Filename);
         }
