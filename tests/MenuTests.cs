@@ -7,20 +7,12 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-public class MenuTests : GameTest
+public class MenuTests : PlayTest
 {
     static void Press(string button)
     {
         Host.PressButton(button);
         Host.Frame();
-    }
-
-    /// <summary>Waits for the first missile of a Fast game, puts it on the player and waits for the end menu.</summary>
-    static void Crash()
-    {
-        Host.Run(2.5f);
-        Find<Missile>().transform.position = Find<Player>().transform.position;
-        Host.Run(1.5f);
     }
 
     [Fact]
@@ -122,6 +114,7 @@ public class MenuTests : GameTest
         Settings.instance.TutorialShowed();
         Click("GameModeChooser.SelectFastGameMode");
         Click("MainMenu.OnPlay");
+        Host.Run(2f);
         Crash();
         Assert.True(Find<EndGameMenu>());
         string output = Output.ToString();
