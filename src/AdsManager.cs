@@ -135,12 +135,13 @@ public class AdsManager : MonoBehaviour
         if (!CanShowInterstitialAds)
             return;
 
-        // Detach from the old instance before replacing it, so a late event from it can't set
-        // adResult for the new one.
+        // Detach from the old instance and destroy it before replacing it, so a late event from it
+        // can't set adResult for the new one.
         if (interstitial != null)
         {
             interstitial.OnAdFailedToLoad -= OnAdmobAdFailedToLoad;
             interstitial.OnAdClosed -= OnAdmobAdClosed;
+            interstitial.Destroy();
         }
 
         AdRequest request = null;
@@ -316,6 +317,8 @@ public class AdsManager : MonoBehaviour
             rewardedAdFinished = false;
 
             rewardedAd.Show();
+
+            return true;
         }
 
         return false;

@@ -68,10 +68,19 @@ public class AndroidCloudSaveManager : PlatformCloudSaveManager
 
     void OpenSaveGame()
     {
+        // Each open's callback gets the flags of the call that made it, so a Load, Save or Delete
+        // made before the callback arrives can't change what it does.
+        bool openSaving = saving;
+        bool openDeleting = deleting;
         // On a conflict, the copy with the longest playtime wins. The read may be served from
         // cache.
         Platform.SavedGame.OpenWithAutomaticConflictResolution(FILE_NAME, DataSource.ReadCacheOrNetwork,
-            SavedGame.ConflictResolutionStrategy.UseLongestPlaytime, SaveGameOpened);
+            SavedGame.ConflictResolutionStrategy.UseLongestPlaytime, (status, metadata) =>
+            {
+                saving = openSaving;
+                deleting = openDeleting;
+                SaveGameOpened(status, metadata);
+            });
     }
 
     void SaveGameOpened(SavedGame.SavedGameRequestStatus status, ISavedGameMetadata metadata)

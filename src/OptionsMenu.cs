@@ -49,8 +49,8 @@ public class OptionsMenu : GameMenu
 	public override void Show()
 	{
 		gameObject.SetActive(true);
-		// The back delegate is registered on each Show and removed only when back closes the menu,
-		// not when OnClose does.
+		// The back delegate is registered on each Show and removed when back or OnClose closes the
+		// menu.
 		ScreenManager.instance.SetBackDelegate(OnBack);
 		UpdateUI();
 
@@ -94,6 +94,7 @@ public class OptionsMenu : GameMenu
 			return;
 		}
 
+		ScreenManager.instance.RemoveBackDelegate(OnBack);
 		Hide();
 	}
 

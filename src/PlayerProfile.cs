@@ -28,6 +28,11 @@ public class PlayerProfile : MonoBehaviour {
 	/// worker threads never touch PlayerPrefs themselves.
 	/// </summary>
 	private string profileToSave;
+	/// <summary>
+	/// Taken by each save and by FixedUpdate's write, so saves run one at a time and the last
+	/// snapshot taken is the one stored.
+	/// </summary>
+	private readonly object saveLock = new object();
 
 	public static event OnChanged ChangedListeners;
 
@@ -37,6 +42,7 @@ public class PlayerProfile : MonoBehaviour {
 		}
 		else if(instance != this) {
 			Destroy(gameObject);
+			return;
 		}
 		// Initialize runs before LoadValues, so a cloud callback that arrives at once would merge
 		// into a profile not yet loaded.
@@ -47,6 +53,10 @@ public class PlayerProfile : MonoBehaviour {
 
 	private void Start() {
 		UpdatePlanes();
+	}
+
+	private void OnDestroy() {
+		SocialController.LoginChangedListeners -= LoginChanged;
 	}
 
 	private void LoadValues() {
@@ -347,11 +357,13 @@ public class PlayerProfile : MonoBehaviour {
 	/// compare to judge which copy is newer.
 	/// </summary>
 	private void Save(bool saveToCloud = true) {
-		if(saveToCloud) profileData.actions++;
-		string json = profileData.ToJSON();
-		string encrypted = EncryptionHelper.Encrypt(json, "YOUR_PROFILE_KEY");
-		profileToSave = encrypted;
-		if(saveToCloud) SaveToCloud(json);
+		lock(saveLock) {
+			if(saveToCloud) profileData.actions++;
+			string json = profileData.ToJSON();
+			string encrypted = EncryptionHelper.Encrypt(json, "YOUR_PROFILE_KEY");
+			profileToSave = encrypted;
+			if(saveToCloud) SaveToCloud(json);
+		}
 	}
 
 	public int NumUnlockedPlanes {
@@ -394,10 +406,12 @@ public class PlayerProfile : MonoBehaviour {
 	/// between, only the last is written.
 	/// </summary>
 	private void FixedUpdate() {
-		if(profileToSave != null) {
-			PlayerPrefs.SetString(PROFILE, profileToSave);
-			PlayerPrefs.Save();
-			profileToSave = null;
+		lock(saveLock) {
+			if(profileToSave != null) {
+				PlayerPrefs.SetString(PROFILE, profileToSave);
+				PlayerPrefs.Save();
+				profileToSave = null;
+			}
 		}
 	}
 

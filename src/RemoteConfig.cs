@@ -76,7 +76,7 @@ public class RemoteConfig : MonoBehaviour {
 			adsConfigChanged.Invoke();
 			StartCoroutine(LoadConfig(300f));
 		}
-		
+		adsConfigWww.Dispose();
 	}
 
 	public int AdsConfigId {

@@ -26,8 +26,8 @@ public class ReportManager : MonoBehaviour {
         // the player hit as the third.
         GameAnalytics.NewProgressionEvent(gaPStatus, gameMode, gameState.Score.ToString(), hit);
 	    
-	    // Every ended game is also reported as a coin source equal to its score, matching what
-	    // UpdateScore adds for a positive score.
+	    // An ended game is also reported as a coin source equal to its score, when positive,
+	    // matching what UpdateScore adds.
 	    CoinsRewarded(gameState.Score, "game");
     }
 	
@@ -52,6 +52,7 @@ public class ReportManager : MonoBehaviour {
 	}
 	
 	private void CoinsRewarded (int amount, string gameRewardType) {
+		if(amount <= 0) return;
 		// The type argument becomes the event's item id, so normal and doubled rewards are told
 		// apart there.
 		GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "coins", amount, "game", gameRewardType);

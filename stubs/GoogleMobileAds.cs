@@ -101,6 +101,11 @@ namespace GoogleMobileAds.Api
         {
             Load("interstitial " + adUnitId);
         }
+
+        public void Destroy()
+        {
+            Debug.Log("Ads: destroy interstitial " + adUnitId);
+        }
     }
 
     public class RewardBasedVideoAd : Ad

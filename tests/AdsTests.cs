@@ -62,6 +62,8 @@ public class AdsTests : PlayTest
         Host.Frame();
         Assert.Equal((2, true), (PlayerProfile.instance.Points, menu.rewardDoubledInfo.activeSelf));
         Assert.Equal(2, Regex.Matches(Output.ToString(), "show rewarded").Count);
+        Host.Run(10f);
+        Assert.True(AdsManager.instance.ShowRewardedAd(null, null));
     }
 
     [Fact]

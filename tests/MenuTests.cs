@@ -68,6 +68,15 @@ public class MenuTests : PlayTest
         Host.PressKey(KeyCode.Escape);
         Host.Run(0.5f);
         Assert.False(Find<OptionsMenu>());
+
+        Click("MainMenu.OnOptions");
+        Click("OptionsMenu.OnClose");
+        Host.Run(0.5f);
+        Click("MainMenu.OnPlay");
+        Host.Run(0.5f);
+        Host.PressKey(KeyCode.Escape);
+        Host.Run(0.5f);
+        Assert.True(Find<Tutorial>());
     }
 
     [Fact]

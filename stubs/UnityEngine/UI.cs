@@ -72,7 +72,7 @@ namespace UnityEngine.Networking
     {
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
@@ -107,6 +107,11 @@ namespace UnityEngine.Networking
                 operation.isDone = true;
             });
             return operation;
+        }
+
+        /// <summary>The reply is read whole when it arrives, so nothing is left open to release.</summary>
+        public void Dispose()
+        {
         }
     }
 }
