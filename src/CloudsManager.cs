@@ -114,17 +114,17 @@ public class CloudsManager : MonoBehaviour
             {
                 for (int y = cameraY - additionalQuadrants; y < cameraY + additionalQuadrants + 1; y++)
                 {
-                    bool flag = false;
+                    bool populated = false;
                     foreach (Quadrant quadrant in quadrants)
                     {
                         if (!quadrant.free && quadrant.x == x && quadrant.y == y)
                         {
-                            flag = true;
+                            populated = true;
                             break;
                         }
                     }
 
-                    if (!flag)
+                    if (!populated)
                     {
                         PopulateQuadrant(ObtainFreeQuadrant(), x, y);
                     }
