@@ -20,11 +20,10 @@ public class ReportManager : MonoBehaviour {
     }
     
     public void GameEnded (GameState gameState, string hit) {
-        GAProgressionStatus gaPStatus = GAProgressionStatus.Complete;
 		string gameMode = gameState.GameMode == GameMode.Fast ? "Fast" : "Normal";
         // The progression event uses the mode as the first level, the score as the second and what
         // the player hit as the third.
-        GameAnalytics.NewProgressionEvent(gaPStatus, gameMode, gameState.Score.ToString(), hit);
+        GameAnalytics.NewProgressionEvent(GAProgressionStatus.Complete, gameMode, gameState.Score.ToString(), hit);
 	    
 	    // An ended game is also reported as a coin source equal to its score, when positive,
 	    // matching what UpdateScore adds.
