@@ -66,10 +66,10 @@ public class RemoteConfig : MonoBehaviour {
 		}
 		else {
 			// store current version
-			string adsConfigId = adsConfigWww.downloadHandler.text;
-			UpdateAdsConfigId(adsConfigId);
+			string adsConfigHash = adsConfigWww.downloadHandler.text;
+			UpdateAdsConfigId(adsConfigHash);
 			// The raw reply is cached, so the next launch resolves it the same way.
-			PlayerPrefs.SetString("arc", adsConfigId);
+			PlayerPrefs.SetString("arc", adsConfigHash);
 			PlayerPrefs.Save();
 			
 			// dispatch config changed
