@@ -87,8 +87,7 @@ public class AdsManager : MonoBehaviour
 
     void InitAds()
     {
-        string appId = "unsupported platform";
-        appId = androidAdMobAppId;
+        string appId = androidAdMobAppId;
 
         MobileAds.Initialize(appId);
     }
@@ -104,8 +103,7 @@ public class AdsManager : MonoBehaviour
 
     void LoadRewardedAd()
     {
-        string adId = null;
-        adId = androidAdMobRewardedId;
+        string adId = androidAdMobRewardedId;
         // A null rewarded id skips loading. The ad then never reports loaded, so IsRewardedAdReady
         // stays false.
         if (adId == null)
@@ -156,8 +154,7 @@ public class AdsManager : MonoBehaviour
             request = new AdRequest.Builder().AddExtra("npa", "1").Build();
         }
 
-        string adId = null;
-        adId = androidAdMobId;
+        string adId = androidAdMobId;
 
         interstitial = new InterstitialAd(adId);
 
