@@ -170,12 +170,12 @@ public class PlayerProfile : MonoBehaviour {
 		// A score is resent on login only when no upload of it was confirmed; a missing key counts
 		// as not uploaded.
 		if(!PlayerPrefs.HasKey(NORMAL_SCORE_UPLOADED) || PlayerPrefs.GetInt(NORMAL_SCORE_UPLOADED) == 0) {
-			SocialController.instance.SubmitScore((int)profileData.normalLeaderboardScore, message, GameMode.Normal, result => {
+			SocialController.instance.SubmitScore(profileData.normalLeaderboardScore, message, GameMode.Normal, result => {
 				Debug.Log("Normal Score Reported: " + result);
 			});
 		}
 		if(!PlayerPrefs.HasKey(FAST_SCORE_UPLOADED) || PlayerPrefs.GetInt(FAST_SCORE_UPLOADED) == 0) {
-			SocialController.instance.SubmitScore((int)profileData.fastLeaderboardScore, message, GameMode.Fast, result => {
+			SocialController.instance.SubmitScore(profileData.fastLeaderboardScore, message, GameMode.Fast, result => {
 				Debug.Log("Normal Score Reported: " + result);
 			});
 		}
@@ -188,24 +188,24 @@ public class PlayerProfile : MonoBehaviour {
 		if(gameMode == GameMode.Normal) {
 			// The leaderboard score and the best score are checked apart, as a merge may set them
 			// to different values.
-			if (score > (int)profileData.normalLeaderboardScore) {
+			if (score > profileData.normalLeaderboardScore) {
 				profileData.normalLeaderboardScore.Value = score;
 				UpdateLeaderboardScore(gameMode);
 			}
 		  
-			if(score > (int)profileData.bestNormalScore) {
+			if(score > profileData.bestNormalScore) {
 				newBest = true;
 				profileData.bestNormalScore.Value = score;
 			}
 		}
 
 		if(gameMode == GameMode.Fast) {
-			if (score > (int)profileData.fastLeaderboardScore) {
+			if (score > profileData.fastLeaderboardScore) {
 		  		profileData.fastLeaderboardScore.Value = score;
 				UpdateLeaderboardScore(gameMode);
 			}
 		  
-			if(score > (int)profileData.bestFastScore) {
+			if(score > profileData.bestFastScore) {
 				newBest = true;
 				profileData.bestFastScore.Value = score;
 			}
@@ -284,7 +284,7 @@ public class PlayerProfile : MonoBehaviour {
 	
 	private void UpdateLeaderboardScore(GameMode gameMode) {
 		string scoreUploadedKey = gameMode == GameMode.Fast ? FAST_SCORE_UPLOADED : NORMAL_SCORE_UPLOADED;
-		int score = (int)(gameMode == GameMode.Fast ? profileData.fastLeaderboardScore : profileData.normalLeaderboardScore);
+		int score = gameMode == GameMode.Fast ? profileData.fastLeaderboardScore : profileData.normalLeaderboardScore;
 		// Marked not uploaded before the submit, so a failed or unfinished upload is retried at
 		// the next login.
 		PlayerPrefs.SetInt(scoreUploadedKey, 0);
@@ -629,7 +629,7 @@ public class PlayerProfile : MonoBehaviour {
   		  gamesPlayed.Value = profileNode[GAMES_PLAYED].AsInt;
 		}
 		if(profileNode[ADS_REMOVED] != null) {
-  		  adsRemoved.Value = profileNode[ADS_REMOVED].AsInt == 0 ? false : true;
+  		  adsRemoved.Value = profileNode[ADS_REMOVED].AsInt != 0;
 		}
 		if(profileNode[UNLOCKED_PLANES] != null) {
   		  var unlockedIds = profileNode[UNLOCKED_PLANES].AsArray;
@@ -657,7 +657,7 @@ public class PlayerProfile : MonoBehaviour {
 		else { // this is a hack to get *some* actions difference between random values and zero
 		  // Without stored actions, a count is estimated from coins and planes. Example: 3000
 		  // points and 2 planes give 3 + 20 + 1 = 24.
-		  actions = (((int)points) / 1000) + ((unlockedPlaneIds.Count - 1) * 20) + 1;
+		  actions = (points / 1000) + ((unlockedPlaneIds.Count - 1) * 20) + 1;
 		}
 	  }
 
